@@ -167,7 +167,7 @@ namespace Com.Garravik.MES.App
 
             foreach (DataRow item in snData)
             {
-                string tray_pos = item["tray_pos"].ToString();                         //托盘位置
+                string tray_pos = item["tray_seq"].ToString();                         //托盘位置
                 string part_location = item["part_location"].ToString();               //零件位置
                 string tray_loc = item["tray_loc"].ToString();                         //本工装内的第几个托盘  
 
@@ -208,10 +208,8 @@ namespace Com.Garravik.MES.App
                     pms.Add(knrKey, knrValue);
                 }
 
-                // Uses the same "car_no" prefix as carNoKey but with part_location in front. With
-                // tray_pos "1" and tray_loc "2", part_location "" gives "car_no12", which is
-                // already taken by the car number, so the part number is dropped.
-                partNoKey = string.Format("car_no{0}{1}{2}", part_location, tray_pos, tray_loc);
+                // The part number's key has part_location in front of the positions, e.g. "part_noF12".
+                partNoKey = string.Format("part_no{0}{1}{2}", part_location, tray_pos, tray_loc);
                 if (!pms.ContainsKey(partNoKey))
                 {
                     partNoValue = item["part_no"].ToString();
