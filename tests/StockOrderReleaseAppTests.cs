@@ -24,7 +24,7 @@ namespace Tests
             _app = new StockOrderReleaseApp(_proxy);
         }
 
-        internal static string[] Column(DataTable table, string name)
+        private static string[] Column(DataTable table, string name)
         {
             return table.Rows.Cast<DataRow>().Select(row => row[name].ToString()).ToArray();
         }
