@@ -79,7 +79,6 @@ namespace StandIns
         public override int ExecuteNonQuery()
         {
             if (_commandType != CommandType.StoredProcedure) return base.ExecuteNonQuery();
-            if (CommandText != "sys_release_stock_order") throw new SqliteException("No procedure " + CommandText, 1);
 
             base.CommandText = ReleaseStockOrder;
             object tres = base.ExecuteScalar();
