@@ -114,7 +114,7 @@ namespace Com.Garravik.MES.App
             cmdText.Append("        c.type AS wo_type , ");
             cmdText.Append("        a.printed , ");
             cmdText.Append("        a.create_ymd , ");
-            cmdText.Append("        a.ruid AS wo_detial_id , ");
+            cmdText.Append("        a.wo_detail_id AS wo_detial_id , ");
             cmdText.Append("        c.car_no , ");
             cmdText.Append("        c.knr , ");
             cmdText.Append("        i.tray_no , ");

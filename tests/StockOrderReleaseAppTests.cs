@@ -92,6 +92,7 @@ namespace Tests
             Assert.True(_app.UpdateBarcodePrintStatus(_app.GetSNDetial()));
             Assert.Equal(0, _app.GetSNDetial().Rows.Count);
             Assert.Equal(2L, Scalar("select b.status from dbo.g_workorder_sn a, dbo.g_workorder_detail b where a.wo_detail_id = b.ruid and a.serial_number=@sn", "SN003"));
+            Assert.Equal(1L, Scalar("select b.status from dbo.g_workorder_sn a, dbo.g_workorder_detail b where a.wo_detail_id = b.ruid and a.serial_number=@sn", "SN004"));
         }
 
         [Fact]
