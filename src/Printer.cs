@@ -43,13 +43,11 @@ namespace Com.Garravik.MES.App
             String dataFile = Path.Combine(LabelPath, txtDataFile);
 
             StringBuilder sbBarcodeData;
-            DataRow drItem;
             if (snData == null) return false;
 
             sbBarcodeData = new StringBuilder();
-            foreach (DataRow item in snData.Rows)
+            foreach (DataRow drItem in snData.Rows)
             {
-                drItem = item;
                 // Rows of work-order type "T" are sample labels, so their display fields are
                 // overwritten in the DataTable itself before printing. The caller's table keeps
                 // these changed values afterwards.
@@ -79,7 +77,7 @@ namespace Com.Garravik.MES.App
                 sbBarcodeData.Append(TAB);
                 // Throws if create_ymd is DBNull or not parseable, which aborts the whole batch
                 // before anything is written or printed.
-                sbBarcodeData.Append(DateTime.Parse(drItem["create_ymd"].ToString()).ToString("yyyy年MM月dd日").ToString());
+                sbBarcodeData.Append(DateTime.Parse(drItem["create_ymd"].ToString()).ToString("yyyy年MM月dd日"));
                 sbBarcodeData.Append(TAB);
                 sbBarcodeData.Append("ZKPQ");
                 sbBarcodeData.Append(TAB);
